@@ -1,0 +1,148 @@
+using UnityEngine;
+
+/// <summary>
+/// 10.7.9 [PlayResolver.cs 파일 신설] 물리엔진 어벤저스 타구 좌표 계산 마법사
+/// </summary>
+public class PlayResolver : MonoBehaviour
+{
+    [Header("기준 위치")]
+    public RectTransform homePos;
+    public RectTransform firstBasePos;
+    public RectTransform secondBasePos;
+    public RectTransform thirdBasePos;
+
+    [Header("대표님이 세팅하신 4대 거대 타구 방")]
+    public Collider2D zoneInfield;
+    public Collider2D zoneOutfield;
+    public Collider2D zoneHomerun;
+    public Collider2D zoneFoul;
+
+    // ==============================================================================
+    // 타구 시작 준비 (방망이와 공이 만난 지점에서 날아갈 궤적과 도착지 산정)
+    // ==============================================================================
+    public BattedBall GenerateBattedBall(PlayerData batter, PlayerData pitcher)
+    {
+        BattedBall ball = new BattedBall();
+        
+        float power = batter.stats.power;
+        float contact = batter.stats.contact;
+        float stuff = pitcher.stats.stuff;
+
+        bool isPull = batter.traits.Contains("Pull_Hitter");
+        bool isPush = batter.traits.Contains("Push_Hitter");
+        bool isLeftHanded = batter.bat_hand == "L";
+
+        Vector3 homeWorldPos = homePos.position;
+
+        float homerunThreshold = Mathf.Clamp(0.25f + (power / 300f) - (stuff / 500f), 0.18f, 0.48f);
+        float groundoutThreshold = Mathf.Clamp(0.45f - (power / 400f) + (contact / 500f), 0.25f, 0.55f);
+
+        float rand = Random.value;
+        
+        Collider2D chosenZone = zoneOutfield;
+
+        if (rand < groundoutThreshold)
+        {
+            ball.isGrounder = true;
+            ball.hangTime = Random.Range(0.6f, 1.1f);
+            chosenZone = zoneInfield;
+        }
+        else if (rand < groundoutThreshold + homerunThreshold)
+        {
+            ball.isFlyBall = true;
+            ball.hangTime = Random.Range(2.2f, 3.8f);
+
+            float hrProbability = Mathf.Clamp((power / 850f) - (stuff / 1200f), 0.01f, 0.15f);
+            
+            if (Random.value < hrProbability)
+            {
+                chosenZone = zoneHomerun;
+            }
+            else
+            {
+                if (Random.value < 0.15f)
+                {
+                    chosenZone = zoneFoul;
+                }
+                else
+                {
+                    chosenZone = zoneOutfield;
+                }
+            }
+        }
+        else
+        {
+            ball.isLineDrive = true;
+            ball.hangTime = Random.Range(0.6f, 1.2f);
+            chosenZone = zoneOutfield;
+        }
+
+        // 대표님 10.7.9 보강: 만약 타입에 맞는 구역이 씬에 없어도 게임이 뻗지 않도록 Outfield로 대체
+        if (chosenZone == null)
+        {
+            chosenZone = zoneOutfield;
+        }
+
+        // 구역 가로세로 사각형 범위
+        Bounds zoneBounds = chosenZone.bounds;
+        Vector3 targetWorldPos = zoneBounds.center;
+
+        RectTransform canvasRect = homePos.GetComponentInParent<Canvas>().GetComponent<RectTransform>();
+
+        // 타구 지역 안에 들어갈 때까지 랜덤 좌표 샘플링 (Directional Bias 및 원뿔형 보정)
+        for (int attempts = 0; attempts < 100; attempts++)
+        {
+            Vector2 randomPoint = new Vector2(
+                Random.Range(zoneBounds.min.x, zoneBounds.max.x),
+                Random.Range(zoneBounds.min.y, zoneBounds.max.y)
+            );
+
+            if (chosenZone.OverlapPoint(randomPoint))
+            {
+                if (chosenZone == zoneOutfield && !ball.isGrounder)
+                {
+                    Vector2 direction = (randomPoint - (Vector2)homeWorldPos).normalized;
+                    float signedAngle = Vector2.SignedAngle(Vector2.up, direction);
+                    bool isDesiredDirection = true;
+
+                    if (isPull)
+                    {
+                        if (isLeftHanded)
+                        {
+                            if (signedAngle < 0f) isDesiredDirection = false;
+                        }
+                        else
+                        {
+                            if (signedAngle > 0f) isDesiredDirection = false;
+                        }
+                    }
+                    else if (isPush)
+                    {
+                        if (isLeftHanded)
+                        {
+                            if (signedAngle > 0f) isDesiredDirection = false;
+                        }
+                        else
+                        {
+                            if (signedAngle < 0f) isDesiredDirection = false;
+                        }
+                    }
+
+                    if (!isDesiredDirection)
+                    {
+                        // 타자 성향에 맞지 않는 방향일 경우 재추첨
+                        continue;
+                    }
+                }
+
+                targetWorldPos = randomPoint;
+                break;
+            }
+        }
+
+        // 최종 착지 좌표를 캔버스 로컬 좌표로 안전하게 변환하여 타구 오브젝트에 전달
+        ball.landingPos = canvasRect.InverseTransformPoint(targetWorldPos);
+
+        return ball;
+    }
+}
