@@ -56,7 +56,7 @@ public class TeamSelectController : MonoBehaviour
             CreateTeamCard(grid.transform, team);
         }
 
-        GameObject back = FrontOfficeSceneUI.CreateButton(
+        Button back = FrontOfficeSceneUI.CreateButton(
             root.transform,
             "Back",
             "모드 선택",

@@ -22,7 +22,7 @@ public class ModeSelectController : MonoBehaviour
 
     private void BuildUI()
     {
-        GameObject canvasObject = FrontOfficeSceneUI.PrepareCanvas();
+        Canvas canvasObject = FrontOfficeSceneUI.PrepareCanvas();
         GameObject root = FrontOfficeSceneUI.CreateRoot(canvasObject, "ModeSelectPro");
 
         FrontOfficeSceneUI.SetRect(FrontOfficeSceneUI.CreateText(root.transform, "Title", "모드 선택", 58, FrontOfficeSceneUI.TextColor, TMPro.FontStyles.Bold, TMPro.TextAlignmentOptions.Center).rectTransform,

@@ -29,7 +29,7 @@ public class MainMenuController : MonoBehaviour
 
     private void BuildUI()
     {
-        GameObject canvasObject = FrontOfficeSceneUI.PrepareCanvas();
+        Canvas canvasObject = FrontOfficeSceneUI.PrepareCanvas();
         GameObject root = FrontOfficeSceneUI.CreateRoot(canvasObject, "MainMenuPro");
 
         GameObject content = new GameObject("Content");

@@ -54,7 +54,7 @@ public static class FrontOfficeSceneUI
         return root;
     }
 
-    public static TextMeshProUGUI CreateText(Transform parent, string name, string value, float size, Color color, FontStyles style, TextAlignmentOptions alignment)
+    public static TextMeshProUGUI CreateText(Transform parent, string name, string value, float size, Color color, FontStyles style = FontStyles.Normal, TextAlignmentOptions alignment = TextAlignmentOptions.Left)
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent, false);
