@@ -143,6 +143,40 @@ public class PlayResolver : MonoBehaviour
         // 최종 착지 좌표를 캔버스 로컬 좌표로 안전하게 변환하여 타구 오브젝트에 전달
         ball.landingPos = canvasRect.InverseTransformPoint(targetWorldPos);
 
+        // 결과 판정: 홈런 구역은 홈런, 땅볼은 땅볼아웃, 그 밖의 뜬공(외야/파울)은 플라이아웃,
+        // 라인드라이브는 2루 베이스 너머로 얼마나 깊이 떨어졌는지(베이스 간 거리 기준)에 따라 단타/2루타/3루타
+        float baseLength = Vector2.Distance(firstBasePos.position, secondBasePos.position);
+        float beyondSecond = Vector2.Distance(homeWorldPos, targetWorldPos) - Vector2.Distance(homeWorldPos, secondBasePos.position);
+
+        if (chosenZone == zoneHomerun)
+        {
+            ball.intendedResult = AtBatResult.HomeRun;
+            ball.batterTargetBase = 4;
+        }
+        else if (ball.isGrounder)
+        {
+            ball.intendedResult = AtBatResult.GroundOut;
+        }
+        else if (ball.isFlyBall)
+        {
+            ball.intendedResult = AtBatResult.FlyOut;
+        }
+        else if (beyondSecond > baseLength * 1.5f)
+        {
+            ball.intendedResult = AtBatResult.Triple;
+            ball.batterTargetBase = 3;
+        }
+        else if (beyondSecond > baseLength)
+        {
+            ball.intendedResult = AtBatResult.Double;
+            ball.batterTargetBase = 2;
+        }
+        else
+        {
+            ball.intendedResult = AtBatResult.Single;
+            ball.batterTargetBase = 1;
+        }
+
         return ball;
     }
 }

@@ -37,10 +37,12 @@ public class RunnerController : MonoBehaviour
         tempRunners.Clear();
     }
 
-    public void ProcessWalk(PlayerData batter, GameObject batterDot)
+    public int ProcessWalk(PlayerData batter, GameObject batterDot)
     {
+        int runs = 0;
         if (bases[0] && bases[1] && bases[2])
         {
+            runs = 1;
             StartCoroutine(RunToHomeAndDestroy(baseRunners[2], 2, false));
             ClearBase(2);
         }
@@ -52,6 +54,7 @@ public class RunnerController : MonoBehaviour
         baseRunners[0] = batterDot;
         baseRunnerDatas[0] = batter;
         bases[0] = true;
+        return runs;
     }
 
     public void StartBatterRun(GameObject batterDot, PlayerData batter, int targetBase)
@@ -64,9 +67,11 @@ public class RunnerController : MonoBehaviour
         batterRunCoroutine = StartCoroutine(RunnerMoveCoroutine(batterDot, -1, endIndex, false, duration));
     }
 
-    public void StartForcedRunnerAdvance(BattedBall ball, int batterTargetBase)
+    public int StartForcedRunnerAdvance(BattedBall ball, int batterTargetBase)
     {
         StopAllRunnerReactions();
+
+        int runs = 0;
 
         for (int from = 2; from >= 0; from--)
         {
@@ -82,6 +87,7 @@ public class RunnerController : MonoBehaviour
             float speed = batterTargetBase >= 4 ? 3.5f : GetOneBaseTime(runner);
             if (targetBase >= 3)
             {
+                runs++;
                 var c = StartCoroutine(RunToHomeAndDestroy(dot, from, batterTargetBase >= 4));
                 runnerReactCoroutines.Add(c);
             }
@@ -94,6 +100,7 @@ public class RunnerController : MonoBehaviour
                 runnerReactCoroutines.Add(c);
             }
         }
+        return runs;
     }
 
     public void RegisterBatterOnBase(GameObject batterDot, PlayerData batter, int targetBase)

@@ -91,6 +91,7 @@ public class SimulationManager : MonoBehaviour
             fielderController.SpawnFielders(team1Color);
 
             uiManager.ShowComment(inning + "회 초 시작!\n" + team2Name + " 공격");
+            uiManager.UpdateInningText(currentInning, true);
             yield return wait15;
 
             yield return StartCoroutine(PlayHalfInning(lineup2, pitcher1, false));
@@ -116,6 +117,7 @@ public class SimulationManager : MonoBehaviour
             fielderController.SpawnFielders(team2Color);
 
             uiManager.ShowComment(inning + "회 말 시작!\n" + team1Name + " 공격");
+            uiManager.UpdateInningText(currentInning, false);
             yield return wait15;
 
             yield return StartCoroutine(PlayHalfInning(lineup1, pitcher2, true));
@@ -184,8 +186,11 @@ public class SimulationManager : MonoBehaviour
                     if (balls >= 4)
                     {
                         GameObject walkDot = batterController.TakeCurrentBatterDot();
-                        runnerController.ProcessWalk(batter, walkDot);
+                        int walkRuns = runnerController.ProcessWalk(batter, walkDot);
+                        if (isTeam1Batting) score1 += walkRuns;
+                        else score2 += walkRuns;
                         uiManager.ShowComment("볼넷!\n" + batter.name + " 1루 출루");
+                        uiManager.UpdateScoreText(team1Name, score1, team2Name, score2);
                         uiManager.UpdateBaseUI(runnerController.Bases);
                         endAtBat = true;
                         yield return wait20;
@@ -272,6 +277,7 @@ public class SimulationManager : MonoBehaviour
         if (ball.intendedResult == AtBatResult.FlyOut)
         {
             batterController.StartRunToFirst(batter);
+            StartCoroutine(runnerController.PrepareTagUp());
             yield return moveCoroutine;
 
             outs++;
@@ -317,7 +323,7 @@ public class SimulationManager : MonoBehaviour
         runnerController.StartBatterRun(takenBatterDot, batter, ball.batterTargetBase);
 
         // 주자 진루 시작
-        runnerController.StartForcedRunnerAdvance(ball, ball.batterTargetBase);
+        int runnerRuns = runnerController.StartForcedRunnerAdvance(ball, ball.batterTargetBase);
 
         // 공 도착 대기
         yield return moveCoroutine;
@@ -325,6 +331,8 @@ public class SimulationManager : MonoBehaviour
         // 수비수 송구 연출
         yield return StartCoroutine(
             fielderController.ThrowAfterHit(fielderIndex, ball, ballController));
+
+        int ripoffRuns = (ball.batterTargetBase >= 3 && runnerController.Bases[2]) ? 1 : 0;
 
         // 타자 베이스 안착 처리
         if (ball.batterTargetBase >= 4)
@@ -339,9 +347,8 @@ public class SimulationManager : MonoBehaviour
             runnerController.RegisterBatterOnBase(takenBatterDot, batter, ball.batterTargetBase);
         }
 
-        int ripoffRuns = (ball.batterTargetBase >= 3 && runnerController.Bases[2]) ? 1 : 0;
-        if (isTeam1Batting) score1 += ripoffRuns;
-        else score2 += ripoffRuns;
+        if (isTeam1Batting) score1 += ripoffRuns + runnerRuns;
+        else score2 += ripoffRuns + runnerRuns;
 
         uiManager.ShowComment(GetHitText(ball));
         uiManager.UpdateScoreText(team1Name, score1, team2Name, score2);

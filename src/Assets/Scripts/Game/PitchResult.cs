@@ -1,0 +1,6 @@
+public enum PitchResult
+{
+    Ball,
+    Strike,
+    Contact
+}
