@@ -53,8 +53,6 @@ namespace UnityEngine
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-
-        public override string ToString() => $"({x:F2}, {y:F2})";
     }
 
     public struct Vector3
@@ -75,8 +73,6 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-
-        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 
     public struct Quaternion
@@ -130,11 +126,6 @@ namespace UnityEngine
             this.b = b;
             this.a = a;
         }
-
-        public static implicit operator Color32(Color c) =>
-            new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-
-        static byte ToByte(float v) => (byte)Math.Round(Mathf.Clamp01(v) * 255f);
     }
 
     public struct Bounds
@@ -209,9 +200,6 @@ namespace UnityEngine
         public static float value => (float)generator.NextDouble();
 
         public static float Range(float min, float max) => min + (max - min) * value;
-
-        // 정수판은 max를 포함하지 않는다 (Unity와 같음)
-        public static int Range(int min, int max) => max <= min ? min : generator.Next(min, max);
 
         public static Vector2 insideUnitCircle
         {

@@ -10,11 +10,11 @@ namespace UnityEngine
 {
     public enum FindObjectsInactive { Exclude, Include }
 
-    public enum FindObjectsSortMode { None, InstanceID }
+    public enum FindObjectsSortMode { None }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { MiddleCenter }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
@@ -242,7 +242,7 @@ namespace UnityEngine
             set => SetParent(value, true);
         }
 
-        public Transform root => parentTransform == null ? this : parentTransform.root;
+        internal Transform root => parentTransform == null ? this : parentTransform.root;
 
         // 월드 좌표 = 부모의 월드 좌표 + 로컬 좌표 (오버레이 캔버스에서는 화면 좌표와 같다)
         public Vector3 position
@@ -261,10 +261,6 @@ namespace UnityEngine
             if (worldPositionStays) position = world;
             if (!wasActive && gameObject.activeInHierarchy) World.Wake(gameObject);
         }
-
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
 
         public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
 
@@ -386,8 +382,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Console.WriteLine(message);
-
         public static void LogError(object message) => Console.WriteLine(message);
     }
 
@@ -397,9 +391,7 @@ namespace UnityEngine
 
         public static float deltaTime => World.FrameTime;
 
-        public static float time => (float)now;
-
-        public static int frameCount { get; internal set; }
+        internal static int frameCount;
     }
 
     public class YieldInstruction

@@ -8,9 +8,9 @@ using UnityEngine.UI;
 namespace TMPro
 {
     [Flags]
-    public enum FontStyles { Normal = 0, Bold = 1, Italic = 2 }
+    public enum FontStyles { Normal = 0, Bold = 1 }
 
-    public enum TextAlignmentOptions { TopLeft, Top, Left, Center, MidlineLeft }
+    public enum TextAlignmentOptions { TopLeft, Left, Center, MidlineLeft }
 
     public enum TextWrappingModes { NoWrap, Normal }
 
