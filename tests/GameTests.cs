@@ -83,4 +83,64 @@ public class GameTests
         }
         Assert.Equal(new[] { 0, 0, 0, 1 }, walks);
     }
+
+    [Fact]
+    public void NoRunnerIsLostWhenAWalkOrAHitMovesTheRunners()
+    {
+        Random.InitState(3);
+        Play.From("Game");
+        SimulationManager manager = Object.FindFirstObjectByType<SimulationManager>();
+        RunnerController runners = manager.runnerController;
+        PlayerData batter = DataLoader.Instance.GetTeamPlayers(1)[0];
+        GameObject Dot()
+        {
+            manager.batterController.SpawnBatter(batter, Color.white);
+            return manager.batterController.TakeCurrentBatterDot();
+        }
+
+        // 2, 3루에서 볼넷: 밀리지 않는 주자는 제자리
+        runners.RegisterBatterOnBase(Dot(), batter, 2);
+        runners.RegisterBatterOnBase(Dot(), batter, 3);
+        runners.ProcessWalk(batter, Dot());
+        Assert.Equal(new[] { true, true, true }, runners.Bases);
+
+        // 얕은 2루타: 1루 주자는 타자가 들어오는 2루에 멈추지 않는다
+        runners.ClearAllRunners();
+        runners.RegisterBatterOnBase(Dot(), batter, 1);
+        runners.StartForcedRunnerAdvance(new BattedBall { intendedResult = AtBatResult.Double, landingPos = new Vector2(0f, -300f) }, 2);
+        runners.RegisterBatterOnBase(Dot(), batter, 2);
+        Assert.Equal(new[] { false, true, true }, runners.Bases);
+
+        // 깊은 단타에 느린 2루 주자와 빠른 1루 주자: 한 베이스에 둘이 서지 않는다
+        PlayerData slow = new PlayerData { stats = new PlayerStats { speed = 30 } };
+        PlayerData fast = new PlayerData { stats = new PlayerStats { speed = 95 } };
+        for (int i = 0; i < 20; i++)
+        {
+            runners.ClearAllRunners();
+            runners.RegisterBatterOnBase(Dot(), fast, 1);
+            runners.RegisterBatterOnBase(Dot(), slow, 2);
+            int runs = runners.StartForcedRunnerAdvance(new BattedBall { intendedResult = AtBatResult.Single, landingPos = new Vector2(0f, 280f) }, 1);
+            runners.RegisterBatterOnBase(Dot(), batter, 1);
+            Assert.Equal(3, runners.Bases.Count(b => b) + runs);
+        }
+    }
+
+    [Fact]
+    public void FieldersTakeTheirIdleStepsAgainAfterAPlay()
+    {
+        Play.From("Game");
+        FielderController fielders = Object.FindFirstObjectByType<FielderController>();
+        fielders.SpawnFielders(Color.white);
+        fielders.StartRealtimeDefense(new BattedBall { isFlyBall = true, intendedResult = AtBatResult.FlyOut, landingPos = new Vector2(0f, 200f) });
+        fielders.StartCoroutine(fielders.ReturnAllFielders());
+        Play.Do("wait 4");
+        Vector2[] home = fielders.Fielders.Select(f => f.GetComponent<RectTransform>().anchoredPosition).ToArray();
+
+        fielders.IdleStep();
+        Play.Do("wait 1");
+
+        // 포수만 제자리
+        int moved = Enumerable.Range(0, 9).Count(i => !fielders.Fielders[i].GetComponent<RectTransform>().anchoredPosition.Equals(home[i]));
+        Assert.Equal(8, moved);
+    }
 }

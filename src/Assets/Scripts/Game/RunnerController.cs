@@ -47,7 +47,7 @@ public class RunnerController : MonoBehaviour
             ClearBase(2);
         }
 
-        if (bases[1]) PushBaseRunner(1, 2);
+        if (bases[0] && bases[1]) PushBaseRunner(1, 2);
         if (bases[0]) PushBaseRunner(0, 1);
 
         StartCoroutine(RunnerMoveCoroutine(batterDot, -1, 0, false, 1.5f));
@@ -80,6 +80,7 @@ public class RunnerController : MonoBehaviour
             PlayerData runner = baseRunnerDatas[from];
             int bases_to_take = DecideRunnerBasesToTake(from, runner, ball, batterTargetBase);
             int targetBase = from + bases_to_take;
+            if (targetBase < 3 && bases[targetBase]) targetBase--;
             GameObject dot = baseRunners[from];
 
             ClearBase(from);
@@ -280,7 +281,11 @@ public class RunnerController : MonoBehaviour
         if (baseIndex >= 2 && depth < 0.96f && speed < 55f && Random.value < 0.45f)
             baseIndex = 1;
 
-        return Mathf.Clamp(baseIndex, 1, 3 - startBase);
+        int forced = batterTargetBase - startBase;
+        for (int i = 0; i < startBase; i++)
+            if (bases[i]) forced++;
+
+        return Mathf.Clamp(baseIndex, Mathf.Max(1, forced), 3 - startBase);
     }
 
     private float GetOneBaseTime(PlayerData p)
