@@ -204,6 +204,7 @@ public class FielderController : MonoBehaviour
         }
 
         yield return new WaitForSeconds(1.05f);
+        System.Array.Clear(fielderCoroutines, 0, fielderCoroutines.Length);
     }
 
     public void IdleStep()
