@@ -109,22 +109,22 @@ public class PlayResolver : MonoBehaviour
                     {
                         if (isLeftHanded)
                         {
-                            if (signedAngle < 0f) isDesiredDirection = false;
+                            if (signedAngle > 0f) isDesiredDirection = false;
                         }
                         else
                         {
-                            if (signedAngle > 0f) isDesiredDirection = false;
+                            if (signedAngle < 0f) isDesiredDirection = false;
                         }
                     }
                     else if (isPush)
                     {
                         if (isLeftHanded)
                         {
-                            if (signedAngle > 0f) isDesiredDirection = false;
+                            if (signedAngle < 0f) isDesiredDirection = false;
                         }
                         else
                         {
-                            if (signedAngle < 0f) isDesiredDirection = false;
+                            if (signedAngle > 0f) isDesiredDirection = false;
                         }
                     }
 
