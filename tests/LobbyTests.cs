@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class LobbyTests
@@ -122,5 +123,10 @@ public class LobbyTests
         Assert.False(lobby.teamManagementPanel.activeSelf);
         Assert.False(lobby.playerDetailUIController.gameObject.activeSelf);
         Assert.True(lobby.settingsMenuButton.selectedBar.activeSelf);
+
+        // 선택된 버튼은 강조 테두리를 지키고 그림자는 따로 붙는다
+        GameObject selected = lobby.settingsMenuButton.gameObject;
+        Assert.Equal((Color)new Color32(120, 203, 255, 220), selected.GetComponent<Outline>().effectColor);
+        Assert.Single(selected.GetComponents<Shadow>(), s => !(s is Outline));
     }
 }

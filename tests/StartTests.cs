@@ -1,3 +1,6 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class StartTests
@@ -7,6 +10,9 @@ public class StartTests
     {
         Play.From("MainMenu");
         Assert.Contains("BASEBALL MANAGER", Play.Screen);
+        GameObject start = Object.FindObjectsByType<Button>(FindObjectsInactive.Exclude, FindObjectsSortMode.None).Single(b => b.name == "StartButton").gameObject;
+        Assert.Equal((Color)FrontOfficeSceneUI.GreenColor, start.GetComponent<Outline>().effectColor);
+        Assert.Single(start.GetComponents<Shadow>(), s => !(s is Outline));
 
         Play.Do("key");
 

@@ -230,7 +230,7 @@ public static class LobbyTheme
 
     private static Shadow EnsureShadow(GameObject target)
     {
-        Shadow shadow = target.GetComponent<Shadow>();
+        Shadow shadow = System.Array.Find(target.GetComponents<Shadow>(), s => !(s is Outline));
         if (shadow == null)
         {
             shadow = target.AddComponent<Shadow>();

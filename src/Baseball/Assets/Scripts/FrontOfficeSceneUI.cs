@@ -207,7 +207,7 @@ public static class FrontOfficeSceneUI
 
     public static void AddShadow(GameObject target, byte alpha)
     {
-        Shadow shadow = target.GetComponent<Shadow>();
+        Shadow shadow = System.Array.Find(target.GetComponents<Shadow>(), s => !(s is Outline));
         if (shadow == null) shadow = target.AddComponent<Shadow>();
         shadow.effectColor = new Color32(0, 0, 0, alpha);
         shadow.effectDistance = new Vector2(0, -4);
