@@ -80,6 +80,7 @@ public static partial class Scenes
 
         GameObject dropdown = Panel(panel.transform, "NumberDropdown", 0, 0, 240, 40, false);
         roster.numberDropdown = dropdown.AddComponent<TMP_Dropdown>();
+        roster.numberDropdown.placeholder = Text(dropdown.transform, "Placeholder");
         return roster;
     }
 

@@ -194,7 +194,7 @@ public class RosterUIController : MonoBehaviour
         int currentIndex
             = Mathf.Clamp(
                 player.number - 1,
-                0,
+                -1,
                 98
             );
 

@@ -49,15 +49,16 @@ namespace TMPro
 
         public List<OptionData> options = new List<OptionData>();
         public DropdownEvent onValueChanged = new DropdownEvent();
+        public Graphic placeholder;
         int selected;
 
-        // 값이 바뀌면 onValueChanged를 부른다
+        // 값이 바뀌면 onValueChanged를 부른다. 자리표시(placeholder)가 있으면 -1(선택 없음)도 값이 된다
         public int value
         {
             get => selected;
             set
             {
-                int next = Mathf.Clamp(value, 0, Math.Max(0, options.Count - 1));
+                int next = Mathf.Clamp(value, placeholder != null ? -1 : 0, Math.Max(0, options.Count - 1));
                 if (next == selected) return;
                 selected = next;
                 onValueChanged.Invoke(selected);
@@ -67,7 +68,7 @@ namespace TMPro
         public void ClearOptions()
         {
             options.Clear();
-            selected = 0;
+            selected = placeholder != null ? -1 : 0;
         }
 
         public void AddOptions(List<string> optionTexts)
