@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 10.7.9 [PlayResolver.cs 파일 신설] 물리엔진 어벤저스 타구 좌표 계산 마법사
+/// 타구 좌표 계산
 /// </summary>
 public class PlayResolver : MonoBehaviour
 {
@@ -11,7 +11,7 @@ public class PlayResolver : MonoBehaviour
     public RectTransform secondBasePos;
     public RectTransform thirdBasePos;
 
-    [Header("대표님이 세팅하신 4대 거대 타구 방")]
+    [Header("타구 구역")]
     public Collider2D zoneInfield;
     public Collider2D zoneOutfield;
     public Collider2D zoneHomerun;
@@ -77,7 +77,7 @@ public class PlayResolver : MonoBehaviour
             chosenZone = zoneOutfield;
         }
 
-        // 대표님 10.7.9 보강: 만약 타입에 맞는 구역이 씬에 없어도 게임이 뻗지 않도록 Outfield로 대체
+        // 만약 타입에 맞는 구역이 씬에 없어도 게임이 뻗지 않도록 Outfield로 대체
         if (chosenZone == null)
         {
             chosenZone = zoneOutfield;

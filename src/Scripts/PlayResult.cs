@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 10.7.9 [PlayResult.cs 파일 신설] 물리엔진 엔진에서 뽑아낸 타구 수학 배틀 결과표
+/// 타구 판정 결과표
 /// </summary>
 public class PlayResult
 {

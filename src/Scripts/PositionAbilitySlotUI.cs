@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine.UI;
 
 /// <summary>
-/// UI_major_table_formation_v1 배치표 기준 포지션/수행능력 슬롯 표시 스크립트
+/// 포지션/수행능력 슬롯 표시 스크립트
 /// </summary>
 public class PositionAbilitySlotUI : MonoBehaviour
 {

@@ -20,7 +20,7 @@ public class MainMenuController : MonoBehaviour
             SceneManager.LoadScene("ModeSelect");
         }
 
-        // 터치 스크린 주석: 화면 어디를 터치해도 다음 씬으로 넘어가게 새 터치 입력 방식 적용
+        // 터치 스크린: 화면 어디를 터치해도 다음 씬으로 넘어가게 새 터치 입력 방식 적용
         if (Touchscreen.current != null && Touchscreen.current.primaryTouch.press.wasPressedThisFrame)
         {
             SceneManager.LoadScene("ModeSelect");
