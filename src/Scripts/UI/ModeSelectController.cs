@@ -22,8 +22,8 @@ public class ModeSelectController : MonoBehaviour
 
     private void BuildUI()
     {
-        Canvas canvasObject = FrontOfficeSceneUI.PrepareCanvas();
-        GameObject root = FrontOfficeSceneUI.CreateRoot(canvasObject, "ModeSelectPro");
+        Canvas canvas = FrontOfficeSceneUI.PrepareCanvas();
+        GameObject root = FrontOfficeSceneUI.CreateRoot(canvas, "ModeSelectPro");
 
         FrontOfficeSceneUI.SetRect(FrontOfficeSceneUI.CreateText(root.transform, "Title", "모드 선택", 58, FrontOfficeSceneUI.TextColor, TMPro.FontStyles.Bold, TMPro.TextAlignmentOptions.Center).rectTransform,
             new Vector2(0, 1), new Vector2(1, 1), new Vector2(0.5f, 1), new Vector2(0, -74), new Vector2(0, 76));
@@ -57,10 +57,10 @@ public class ModeSelectController : MonoBehaviour
         FrontOfficeSceneUI.SetRect(FrontOfficeSceneUI.CreateText(card.transform, "Title", title, 30, enabled ? FrontOfficeSceneUI.TextColor : FrontOfficeSceneUI.MutedColor, TMPro.FontStyles.Bold, TMPro.TextAlignmentOptions.Left).rectTransform,
             new Vector2(0, 1), new Vector2(1, 1), new Vector2(0, 1), new Vector2(32, -38), new Vector2(-64, 48));
 
-        TMPro.TMP_Text description_text = FrontOfficeSceneUI.CreateText(card.transform, "Description", description, 20, FrontOfficeSceneUI.MutedColor, TMPro.FontStyles.Normal, TMPro.TextAlignmentOptions.TopLeft);
-        description_text.textWrappingMode = TMPro.TextWrappingModes.Normal;
-        description_text.overflowMode = TMPro.TextOverflowModes.Ellipsis;
-        FrontOfficeSceneUI.SetRect(description_text.rectTransform, new Vector2(0, 1), new Vector2(1, 1), new Vector2(0, 1), new Vector2(32, -106), new Vector2(-64, 120));
+        TMPro.TMP_Text descriptionText = FrontOfficeSceneUI.CreateText(card.transform, "Description", description, 20, FrontOfficeSceneUI.MutedColor, TMPro.FontStyles.Normal, TMPro.TextAlignmentOptions.TopLeft);
+        descriptionText.textWrappingMode = TMPro.TextWrappingModes.Normal;
+        descriptionText.overflowMode = TMPro.TextOverflowModes.Ellipsis;
+        FrontOfficeSceneUI.SetRect(descriptionText.rectTransform, new Vector2(0, 1), new Vector2(1, 1), new Vector2(0, 1), new Vector2(32, -106), new Vector2(-64, 120));
 
         Button actionButton = FrontOfficeSceneUI.CreateButton(card.transform, "Action", actionLabel, action,
             enabled ? FrontOfficeSceneUI.Surface3Color : new Color32(30, 36, 45, 255),

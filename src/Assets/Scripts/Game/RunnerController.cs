@@ -78,14 +78,14 @@ public class RunnerController : MonoBehaviour
             if (!bases[from] || baseRunners[from] == null) continue;
 
             PlayerData runner = baseRunnerDatas[from];
-            int bases_to_take = DecideRunnerBasesToTake(from, runner, ball, batterTargetBase);
-            int targetBase = from + bases_to_take;
+            int basesToTake = DecideRunnerBasesToTake(from, runner, ball, batterTargetBase);
+            int targetBase = from + basesToTake;
             if (targetBase < 3 && bases[targetBase]) targetBase--;
             GameObject dot = baseRunners[from];
 
             ClearBase(from);
 
-            float speed = batterTargetBase >= 4 ? 3.5f : GetOneBaseTime(runner);
+            float duration = batterTargetBase >= 4 ? 3.5f : GetOneBaseTime(runner);
             if (targetBase >= 3)
             {
                 runs++;
@@ -97,7 +97,7 @@ public class RunnerController : MonoBehaviour
                 baseRunners[targetBase] = dot;
                 baseRunnerDatas[targetBase] = runner;
                 bases[targetBase] = true;
-                var c = StartCoroutine(RunnerMoveCoroutine(dot, from, targetBase, false, speed));
+                var c = StartCoroutine(RunnerMoveCoroutine(dot, from, targetBase, false, duration));
                 runnerReactCoroutines.Add(c);
             }
         }
@@ -270,22 +270,22 @@ public class RunnerController : MonoBehaviour
     {
         float speed = GetSpeed(runner);
         float depth = GetHitDepth01(ball.landingPos);
-        int baseIndex = Mathf.Max(1, batterTargetBase);
+        int basesToTake = Mathf.Max(1, batterTargetBase);
 
-        if (depth < 0.62f) baseIndex = 1;
-        if (baseIndex == 1 && depth > 0.78f)
+        if (depth < 0.62f) basesToTake = 1;
+        if (basesToTake == 1 && depth > 0.78f)
         {
             float chance = Mathf.Clamp01((speed - 62f) * 0.012f + (depth - 0.78f) * 1.1f);
-            if (Random.value < chance) baseIndex = 2;
+            if (Random.value < chance) basesToTake = 2;
         }
-        if (baseIndex >= 2 && depth < 0.96f && speed < 55f && Random.value < 0.45f)
-            baseIndex = 1;
+        if (basesToTake >= 2 && depth < 0.96f && speed < 55f && Random.value < 0.45f)
+            basesToTake = 1;
 
         int forced = batterTargetBase - startBase;
         for (int i = 0; i < startBase; i++)
             if (bases[i]) forced++;
 
-        return Mathf.Clamp(baseIndex, Mathf.Max(1, forced), 3 - startBase);
+        return Mathf.Clamp(basesToTake, Mathf.Max(1, forced), 3 - startBase);
     }
 
     private float GetOneBaseTime(PlayerData p)

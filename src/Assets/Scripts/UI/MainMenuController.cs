@@ -29,8 +29,8 @@ public class MainMenuController : MonoBehaviour
 
     private void BuildUI()
     {
-        Canvas canvasObject = FrontOfficeSceneUI.PrepareCanvas();
-        GameObject root = FrontOfficeSceneUI.CreateRoot(canvasObject, "MainMenuPro");
+        Canvas canvas = FrontOfficeSceneUI.PrepareCanvas();
+        GameObject root = FrontOfficeSceneUI.CreateRoot(canvas, "MainMenuPro");
 
         GameObject content = new GameObject("Content");
         content.transform.SetParent(root.transform, false);

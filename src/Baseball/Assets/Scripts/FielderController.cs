@@ -81,21 +81,21 @@ public class FielderController : MonoBehaviour
         // 홈런 타구는 1루수가 베이스커버하지 않도록 함
         if (ball.intendedResult != AtBatResult.HomeRun)
         {
-            int cutoffIndex = 2;
+            int firstBaseIndex = 2;
 
-            if (fielderIndex != cutoffIndex && IsValidFielder(cutoffIndex))
+            if (fielderIndex != firstBaseIndex && IsValidFielder(firstBaseIndex))
             {
-                if (fielderCoroutines[cutoffIndex] != null)
+                if (fielderCoroutines[firstBaseIndex] != null)
                 {
-                    StopCoroutine(fielderCoroutines[cutoffIndex]);
+                    StopCoroutine(fielderCoroutines[firstBaseIndex]);
                 }
 
                 Vector2 cutoffTarget = firstBasePos.anchoredPosition;
 
-                fielderCoroutines[cutoffIndex] = StartCoroutine(
+                fielderCoroutines[firstBaseIndex] = StartCoroutine(
                     LinearMove(
-                        fielderDots[cutoffIndex],
-                        fielderDots[cutoffIndex].GetComponent<RectTransform>().anchoredPosition,
+                        fielderDots[firstBaseIndex],
+                        fielderDots[firstBaseIndex].GetComponent<RectTransform>().anchoredPosition,
                         cutoffTarget,
                         0.8f
                     )
@@ -167,15 +167,15 @@ public class FielderController : MonoBehaviour
         yield return StartCoroutine(ballController.MoveBall(from, middleTo, firstDuration));
 
         // 중계 후 2루수에게 한 번 더 송구함
-        int firstBaseIndex = 3;
+        int secondBaseIndex = 3;
 
-        if (IsValidFielder(firstBaseIndex))
+        if (IsValidFielder(secondBaseIndex))
         {
             Vector2 middleFrom = middleTo;
-            Vector2 firstTo = fielderDots[firstBaseIndex].GetComponent<RectTransform>().anchoredPosition;
-            float secondDuration = Mathf.Clamp(Vector2.Distance(middleFrom, firstTo) / 550.0f, 0.25f, 0.95f);
+            Vector2 secondBaseTo = fielderDots[secondBaseIndex].GetComponent<RectTransform>().anchoredPosition;
+            float secondDuration = Mathf.Clamp(Vector2.Distance(middleFrom, secondBaseTo) / 550.0f, 0.25f, 0.95f);
 
-            yield return StartCoroutine(ballController.MoveBall(middleFrom, firstTo, secondDuration));
+            yield return StartCoroutine(ballController.MoveBall(middleFrom, secondBaseTo, secondDuration));
         }
     }
 
