@@ -78,9 +78,9 @@ public class UIManager : MonoBehaviour
         {
             if (i < lineup.Count)
             {
-                int idx = i; PlayerData p = lineup[idx];
+                PlayerData p = lineup[i];
                 if (slotTexts[i] != null) slotTexts[i].text = $"{(i + 1)}. {p.name} [{p.position}]";
-                if (slotImages[i] != null) slotImages[i].color = ((idx == currentIndex % lineup.Count) ? colorSlotOn : colorSlotOff);
+                if (slotImages[i] != null) slotImages[i].color = ((i == currentIndex % lineup.Count) ? colorSlotOn : colorSlotOff);
             }
         }
     }

@@ -38,7 +38,7 @@ public static class TeamManagementTheme
         foreach (TMP_Text text in texts)
         {
             bool isName = text.gameObject.name.ToLowerInvariant().Contains("name");
-            ConfigureText(text, isName ? 15f : 15f, isName ? Text : Muted);
+            ConfigureText(text, 15f, isName ? Text : Muted);
         }
 
         TMP_Text pos = FindText(rowObject.transform, "postext", "positiontext");

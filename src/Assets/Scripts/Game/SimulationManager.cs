@@ -317,10 +317,8 @@ public class SimulationManager : MonoBehaviour
         }
 
         // ── 안타류 ──
-        GameObject takenBatterDot = batterController.CurrentBatterDot;
-
         // 타자 달리기 시작
-        runnerController.StartBatterRun(takenBatterDot, batter, ball.batterTargetBase);
+        runnerController.StartBatterRun(batterDot, batter, ball.batterTargetBase);
 
         // 주자 진루 시작
         int runnerRuns = runnerController.StartForcedRunnerAdvance(ball, ball.batterTargetBase);
@@ -337,14 +335,14 @@ public class SimulationManager : MonoBehaviour
         // 타자 베이스 안착 처리
         if (ball.batterTargetBase >= 4)
         {
-            int homeRuns = runnerController.StartHomeRunAdvance(takenBatterDot, batter);
+            int homeRuns = runnerController.StartHomeRunAdvance(batterDot, batter);
             if (isTeam1Batting) score1 += homeRuns;
             else score2 += homeRuns;
         }
         else
         {
             batterController.TakeCurrentBatterDot();
-            runnerController.RegisterBatterOnBase(takenBatterDot, batter, ball.batterTargetBase);
+            runnerController.RegisterBatterOnBase(batterDot, batter, ball.batterTargetBase);
         }
 
         if (isTeam1Batting) score1 += ripoffRuns + runnerRuns;

@@ -90,13 +90,11 @@ public class FielderController : MonoBehaviour
                     StopCoroutine(fielderCoroutines[firstBaseIndex]);
                 }
 
-                Vector2 cutoffTarget = firstBasePos.anchoredPosition;
-
                 fielderCoroutines[firstBaseIndex] = StartCoroutine(
                     LinearMove(
                         fielderDots[firstBaseIndex],
                         fielderDots[firstBaseIndex].GetComponent<RectTransform>().anchoredPosition,
-                        cutoffTarget,
+                        firstBasePos.anchoredPosition,
                         0.8f
                     )
                 );
@@ -171,11 +169,10 @@ public class FielderController : MonoBehaviour
 
         if (IsValidFielder(secondBaseIndex))
         {
-            Vector2 middleFrom = middleTo;
             Vector2 secondBaseTo = fielderDots[secondBaseIndex].GetComponent<RectTransform>().anchoredPosition;
-            float secondDuration = Mathf.Clamp(Vector2.Distance(middleFrom, secondBaseTo) / 550.0f, 0.25f, 0.95f);
+            float secondDuration = Mathf.Clamp(Vector2.Distance(middleTo, secondBaseTo) / 550.0f, 0.25f, 0.95f);
 
-            yield return StartCoroutine(ballController.MoveBall(middleFrom, secondBaseTo, secondDuration));
+            yield return StartCoroutine(ballController.MoveBall(middleTo, secondBaseTo, secondDuration));
         }
     }
 
