@@ -29,7 +29,7 @@ public class FielderController : MonoBehaviour
     {
         ClearFielders();
 
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < fielderDots.Length; i++)
         {
             GameObject dotObj = Instantiate(defenderPrefab, gameCanvas.transform);
             RectTransform rt = dotObj.GetComponent<RectTransform>();
